@@ -961,9 +961,9 @@ namespace Lorvinor.Elvis.Converter {
 					result._extractedFiles = Ets4Data.ExtractZipContentToDir(fileName, result._tempDirectory);
 
 					string projectXmlFileName = result._extractedFiles.FirstOrDefault(
-						f => String.Compare(System.IO.Path.GetFileName(f.Replace('/', '\\')), "project.xml", true) == 0);
+						f => String.Compare(System.IO.Path.GetFileName(f), "project.xml", true) == 0);
 					if (projectXmlFileName == null) throw new NotSupportedException("No ETS4 project file");
-					projectXmlFileName = System.IO.Path.GetFullPath(result._tempDirectory + "\\" + projectXmlFileName );
+					projectXmlFileName = System.IO.Path.GetFullPath(System.IO.Path.Combine(result._tempDirectory, projectXmlFileName));
 
 					XDocument projectProjectXml = LoadXmlDocument(projectXmlFileName);
 					XNamespace xmlns = projectProjectXml.Root.Name.Namespace;
@@ -984,9 +984,9 @@ namespace Lorvinor.Elvis.Converter {
 					}
 
 					string installationFile = result._extractedFiles.FirstOrDefault(
-						f => String.Compare(System.IO.Path.GetFileName(f.Replace('/', '\\')), "0.xml", true) == 0);
+						f => String.Compare(System.IO.Path.GetFileName(f), "0.xml", true) == 0);
 					if (installationFile == null) throw new NotSupportedException("No ETS4 installation file");
-					installationFile = System.IO.Path.GetFullPath(result._tempDirectory + "\\" + installationFile);
+					installationFile = System.IO.Path.GetFullPath(System.IO.Path.Combine(result._tempDirectory, installationFile));
 
 					result._projectXml = LoadXmlDocument(installationFile);
 					result._xmlns = result._projectXml.Root.Name.Namespace;
@@ -1224,7 +1224,7 @@ namespace Lorvinor.Elvis.Converter {
 				string[] idComponents = applicationProgramId.Split('_');
 				string manufacturerId = idComponents[0];
 
-				string fileName = System.IO.Path.GetFullPath(_tempDirectory + "\\" + manufacturerId + "\\" + applicationProgramId + ".xml");
+				string fileName = System.IO.Path.GetFullPath(System.IO.Path.Combine(_tempDirectory, manufacturerId, applicationProgramId + ".xml"));
 				XDocument appProgInstallDoc = LoadXmlDocument(fileName);
 				XNamespace xmlns = appProgInstallDoc.Root.Name.Namespace;
 
