@@ -1,3 +1,5 @@
+using System.Globalization;
+using System.Threading;
 using System.Windows.Forms;
 using Lorvinor.Elvis.Converter;
 using Xunit;
@@ -27,6 +29,39 @@ namespace Ets4ToElvis2ConverterTool.Tests
 
                 Assert.True(Find(form, "definedField").Enabled);
                 Assert.Equal("$m_$i_$s", form.DefinedField);
+            }
+        }
+
+        private static void ClickLanguage(Form form, int index)
+        {
+            ((ToolStripMenuItem)form.MainMenuStrip.Items[0]).DropDownItems[index].PerformClick();
+        }
+
+        [Fact]
+        public void LanguageMenuSwitchesTextsAndCsvLanguage()
+        {
+            CultureInfo uiCulture = Thread.CurrentThread.CurrentUICulture;
+            try
+            {
+                using (var form = new ConverterForm())
+                {
+                    ClickLanguage(form, 1);
+
+                    Assert.Equal("de", form.ElvisLanguage);
+                    Assert.Equal("Konvertieren", Find(form, "ctlConverter").Text);
+                    Assert.Equal("Adresse und Name", Find(form, "nameFormat").Text);
+                    Assert.Equal("ETS4-zu-Elvis-2-Konverter", form.Text);
+
+                    ClickLanguage(form, 0);
+
+                    Assert.Equal("en", form.ElvisLanguage);
+                    Assert.Equal("Convert", Find(form, "ctlConverter").Text);
+                    Assert.Equal("Address and name", Find(form, "nameFormat").Text);
+                }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentUICulture = uiCulture;
             }
         }
     }
