@@ -73,10 +73,22 @@ namespace Ets4ToElvis2ConverterTool.Tests
             return path;
         }
 
+        public static KnxProjectData Read(string file)
+        {
+            try
+            {
+                return KnxProjectData.FromEts4ProjectFile(file);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
         /// <summary>Reads, imports and writes as ConverterForm.Convert does, to CSV lines</summary>
         public static string[] Convert(string file, KnxProjectData.ImportOptions options, string language)
         {
-            KnxProjectData projectData = KnxProjectData.FromEts4ProjectFile(file);
+            KnxProjectData projectData = Read(file);
             projectData.ImportKnxDatapoints(options);
             var output = new StringWriter();
             projectData.WriteCsv(output, "Lights", language);

@@ -39,7 +39,7 @@ namespace Ets4ToElvis2ConverterTool.Tests
         [Fact]
         public void NameFormatsUseTheAddressNameAndGroupRanges()
         {
-            KnxProjectData projectData = KnxProjectData.FromEts4ProjectFile(Create("0003", Objects, Links));
+            KnxProjectData projectData = Read(Create("0003", Objects, Links));
             KnxProjectData.GroupAddress kitchen = projectData.GroupAddresses[0];
             var options = new KnxProjectData.ImportOptions();
 
@@ -60,7 +60,7 @@ namespace Ets4ToElvis2ConverterTool.Tests
         {
             string file = Zip("P-0001/0.xml", "<KNX />");
 
-            var exception = Assert.Throws<NotSupportedException>(() => KnxProjectData.FromEts4ProjectFile(file));
+            var exception = Assert.Throws<NotSupportedException>(() => Read(file));
             Assert.Equal("No ETS4 project file", exception.Message);
         }
 
