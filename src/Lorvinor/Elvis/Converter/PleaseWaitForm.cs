@@ -1,3 +1,4 @@
+using Lorvinor.Elvis.Converter.Properties;
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
@@ -14,6 +15,8 @@ namespace Lorvinor.Elvis.Converter
         public PleaseWaitForm(Action action)
         {
             InitializeComponent();
+            Text = Resources.Title;
+            waitText.Text = Resources.ConvertingPleaseWait;
             _action = action;
         }
 
