@@ -1616,7 +1616,7 @@ namespace Lorvinor.Elvis.Converter {
 			public virtual void Report(OutputReportLevel level, object dataItem, int errorCode, String msg) {
 				_log.Info(msg);
 				if (OutputCallback != null) {
-					OutputCallback.Report(OutputCategory.KnxProjectDataImport, level, dataItem, 0, msg, String.Empty, 0, 0);
+					OutputCallback.Report(OutputCategory.KnxProjectDataImport, level, dataItem, errorCode, msg, String.Empty, 0, 0);
 				}
 			}
 

@@ -18,13 +18,13 @@ namespace Ets4ToElvis2ConverterTool.Tests
             var table = new DataTable();
             table.Columns.Add("Name");
             table.Columns.Add("Text");
-            table.Rows.Add("plain", "with \"quotes\"");
+            table.Rows.Add("semi;colon", "with \"quotes\"");
             table.Rows.Add("tab\there", "line\nbreak");
 
             string text = CsvFile.WriteToString(table, true, false);
             DataTable parsed = CsvFile.Parse(text, true);
 
-            Assert.Equal("Name\tText\nplain\t\"with \"\"quotes\"\"\"\n\"tab\there\"\t\"line\nbreak\"\n", text.Replace("\r\n", "\n"));
+            Assert.Equal("Name\tText\n\"semi;colon\"\t\"with \"\"quotes\"\"\"\n\"tab\there\"\t\"line\nbreak\"\n", text.Replace("\r\n", "\n"));
             Assert.Equal(new[] { "Name", "Text" }, parsed.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
             Assert.Equal(Cells(table), Cells(parsed));
         }

@@ -107,7 +107,7 @@ namespace Lorvinor.Elvis.Designer.Model
             if (item == null) return;
             string s = item.ToString();
 
-            bool needQuotes = (quoteall || s.IndexOfAny("\"\t\n\r".ToCharArray()) > -1);
+            bool needQuotes = (quoteall || s.IndexOfAny("\"\t\n\r;".ToCharArray()) > -1);
             if (needQuotes)
                 writer.Write("\"" + s.Replace("\"", "\"\"") + "\"");
             else

@@ -101,7 +101,7 @@ namespace Lorvinor.Elvis.Converter
 
 
                 saveTargetFileDialog.Filter = Resources.FileFilter_Csv;
-                saveTargetFileDialog.FileName = (InputFilePath.Replace(Path.GetExtension(InputFilePath), ""));
+                saveTargetFileDialog.FileName = Path.ChangeExtension(InputFilePath, null);
                 saveTargetFileDialog.RestoreDirectory = true;
                 if (saveTargetFileDialog.ShowDialog() == DialogResult.OK)
                 {
@@ -184,7 +184,7 @@ namespace Lorvinor.Elvis.Converter
         #region Language Options
         private void enToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            Controls.Clear();
+            while (Controls.Count > 0) Controls[0].Dispose();
             Thread.CurrentThread.CurrentUICulture = new CultureInfo("en");
             InitializeComponent();
             // restore saved settings
@@ -203,7 +203,7 @@ namespace Lorvinor.Elvis.Converter
 
         private void deToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            Controls.Clear();
+            while (Controls.Count > 0) Controls[0].Dispose();
             Thread.CurrentThread.CurrentUICulture = new CultureInfo("de");
             InitializeComponent();
             // restore saved settings

@@ -32,6 +32,8 @@ namespace Lorvinor.Elvis.Converter
 
         private void worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+                MessageBox.Show(e.Error.Message, Resources.Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             Close();
         }
     }
