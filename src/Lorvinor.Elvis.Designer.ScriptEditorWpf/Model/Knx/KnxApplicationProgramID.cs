@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml.Linq;
 
 namespace Lorvinor.Elvis.Designer.Model.Knx
@@ -75,13 +76,13 @@ namespace Lorvinor.Elvis.Designer.Model.Knx
 				System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 		#region Private fields
 
-		private static System.Collections.Generic.Dictionary<KnxApplicationProgramID, KnxApplicationProgramInfo> _cachedAppplicationProgramInfoLookup;
+		private static Dictionary<KnxApplicationProgramID, KnxApplicationProgramInfo> _cachedAppplicationProgramInfoLookup;
 		private bool _isDummyOrHasPooledCommunicationObjects;
 		private Dictionary<int, Tuple<int, int>> _communicationObjectDatapointTypes;
 		private Dictionary<int, int> _feedbackCommunicationObjects;
 		#endregion
 
-		public KnxApplicationProgramInfo(System.Xml.Linq.XDocument doc)
+		public KnxApplicationProgramInfo(XDocument doc)
 		{
 			_isDummyOrHasPooledCommunicationObjects = ((bool?)doc.Root.Attribute("IsDummy") ?? false)
                 || ((bool?)doc.Root.Attribute("HasPooledCommunicationObjects") ?? false);
@@ -89,7 +90,7 @@ namespace Lorvinor.Elvis.Designer.Model.Knx
 			XElement communicationObjectsElement = doc.Root.Element("ComObjects");
 			if (communicationObjectsElement != null)
 			{
-				_communicationObjectDatapointTypes = new System.Collections.Generic.Dictionary<int, Tuple<int, int>>();
+				_communicationObjectDatapointTypes = new Dictionary<int, Tuple<int, int>>();
 				foreach (XElement objectInfo in communicationObjectsElement.Elements("ComObject"))
 				{
 					int uniqueNumber = (int)objectInfo.Attribute("UniqueNumber");
@@ -97,12 +98,12 @@ namespace Lorvinor.Elvis.Designer.Model.Knx
 					if (!string.IsNullOrEmpty(datapointStr))
 					{
 						//Convert datapoint type string to tuple
-						int[] datapointTypeComponents = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(datapointStr.Split('.'), s => Convert.ToInt32(s)));
+						int[] datapointTypeComponents = datapointStr.Split('.').Select(s => Convert.ToInt32(s)).ToArray();
 						Tuple<int, int> communicationObjectDatapointType;
 						if (datapointTypeComponents.Length == 1)
-							communicationObjectDatapointType = Tuple.Create<int, int>(datapointTypeComponents[0], -1);
+							communicationObjectDatapointType = Tuple.Create(datapointTypeComponents[0], -1);
 						else
-							communicationObjectDatapointType = Tuple.Create<int, int>(datapointTypeComponents[0], datapointTypeComponents[1]);
+							communicationObjectDatapointType = Tuple.Create(datapointTypeComponents[0], datapointTypeComponents[1]);
 
 						_communicationObjectDatapointTypes.Add(uniqueNumber, communicationObjectDatapointType);
 					}
@@ -126,7 +127,7 @@ namespace Lorvinor.Elvis.Designer.Model.Knx
 		public static KnxApplicationProgramInfo GetAppplicationProgramInfo(KnxApplicationProgramID applicationProgram)
 		{
 			if (_cachedAppplicationProgramInfoLookup == null)
-				_cachedAppplicationProgramInfoLookup = new System.Collections.Generic.Dictionary<KnxApplicationProgramID, KnxApplicationProgramInfo>();
+				_cachedAppplicationProgramInfoLookup = new Dictionary<KnxApplicationProgramID, KnxApplicationProgramInfo>();
 
 			KnxApplicationProgramInfo retVal;
 			if (!_cachedAppplicationProgramInfoLookup.TryGetValue(applicationProgram, out retVal))
