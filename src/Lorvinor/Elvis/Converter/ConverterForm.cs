@@ -11,7 +11,7 @@ namespace Lorvinor.Elvis.Converter
     public partial class ConverterForm : Form
     {
         public string ElvisLanguage;
-        private string _inputFileName;
+        private string _outputFileName;
         private KnxProjectData.ImportOptions _options;
 
         public ConverterForm()
@@ -105,7 +105,7 @@ namespace Lorvinor.Elvis.Converter
                 saveTargetFileDialog.RestoreDirectory = true;
                 if (saveTargetFileDialog.ShowDialog() == DialogResult.OK)
                 {
-                    _inputFileName = saveTargetFileDialog.FileName;
+                    _outputFileName = saveTargetFileDialog.FileName;
                     _options = new KnxProjectData.ImportOptions();
                     _options.ImportGroupAddresses = true;
                     _options.GroupAddressFormat = GroupAddressFormat;
@@ -141,15 +141,14 @@ namespace Lorvinor.Elvis.Converter
         }
         private void Convert()
         {
-            string outputFile = _inputFileName;
-            KnxProjectData.ImportOptions options = _options;
+            string outputFile = _outputFileName;
             if (String.Compare(Path.GetExtension(outputFile), ".csv", true) != 0) outputFile += ".csv";
             try
             {
                 KnxProjectData projectData = KnxProjectData.FromEts4ProjectFile(this.InputFilePath);
                 if (projectData != null)
                 {
-                    projectData.ImportKnxDatapoints(options);
+                    projectData.ImportKnxDatapoints(_options);
                     using (TextWriter output = new StreamWriter(outputFile, false, Encoding.Default))
                         projectData.WriteCsv(output, DatapointGroup,ElvisLanguage);
 
