@@ -1513,8 +1513,8 @@ namespace Lorvinor.Elvis.Converter {
 								sb.Append("/");
 							}
 						} else {
-							for (int parentNameStack = 0; parentNameStack < address.ParentNames.Length; parentNameStack++) {
-								sb.Append(address.ParentNames[parentNameStack]);
+							for (int parentIndex = 0; parentIndex < address.ParentNames.Length; parentIndex++) {
+								sb.Append(address.ParentNames[parentIndex]);
 								sb.Append("/");
 							}
 						}
